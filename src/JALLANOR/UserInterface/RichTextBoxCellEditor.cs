@@ -5,6 +5,7 @@ using System.Drawing;
 using XPTable.Editors;
 using XPTable.Models;
 using XPTable.Win32;
+using JALLANOR.BaseUI;
 
 namespace JALLANOR.UserInterface
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
-using Fireball.Win32;
 using Fireball.Docking;
 using HexControl;
 

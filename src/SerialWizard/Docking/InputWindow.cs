@@ -11,7 +11,6 @@ namespace SerialWizard.Docking
 	using XPTable.Renderers;
 	using XPTable.Models; 
 	using XPTable.Events;
-	using XPTable.Events.EventHandlerDelegates;
 
 	using JALLANOR.BaseUI;
 	using JALLANOR.UserInterface;
@@ -412,7 +411,6 @@ namespace SerialWizard.Docking
 
         public void LoadFromFile(string fileName)
         {
-            dirty_ = false;
             Activate();
             // A file with only blank lines leaves the table with no rows.
             lvCommands.TableModel.Rows.Clear();
@@ -434,6 +432,8 @@ namespace SerialWizard.Docking
                     }
                 }
             }
+            // Cleared after the rows are added, as storing each one marks the list changed.
+            dirty_ = false;
         }
     }    
 }

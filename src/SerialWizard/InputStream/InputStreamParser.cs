@@ -66,7 +66,7 @@ namespace SerialWizard.InputStream
 							else
 							{
 								AddParseResult( "Missing open LRC delimiter '<' (A close LRC delimiter '>' was found)",
-									new TokenHotSpot[] { new TokenHotSpot( offset, 1, HotSpotType.Error ), new TokenHotSpot( 0, offset - 1, HotSpotType.MissingToken ) } );
+									new TokenHotSpot[] { new TokenHotSpot( offset - 1, 1, HotSpotType.Error ), new TokenHotSpot( 0, offset - 1, HotSpotType.MissingToken ) } );
 							}
 							break;
 						case TokenType.StringDelimiter:
@@ -208,6 +208,19 @@ namespace SerialWizard.InputStream
 							if( state != InputStreamState.StartString )
 							{
 								UpdateTokenType( TokenType.Comment, ref result, ref offset, sb );
+							}
+							else
+								goto default;
+							break;
+						case ' ':
+							// Outside quotes a blank only separates hex bytes: it ends a pending run
+							// and is then skipped.
+							if( state != InputStreamState.StartString )
+							{
+								if( sb.Length > 0 )
+									offset = offset - 1;
+								else
+									next = true;
 							}
 							else
 								goto default;

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.IO.Ports;
 using System.Windows.Forms;
 
@@ -5,6 +6,11 @@ namespace SerialWizard.Config.UI
 {
     public partial class SerialPortConfig : Form
     {
+        static SerialPortConfig()
+        {
+            TypeDescriptor.AddProvider(new SerialPortDescriptionProvider(), typeof(SerialPort));
+        }
+
         public SerialPortConfig()
         {
             InitializeComponent();
