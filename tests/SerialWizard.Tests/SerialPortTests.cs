@@ -27,7 +27,8 @@ namespace SerialWizard.Tests
             Assert.True(PumpUntil(() => File.Exists(dir_ + "/A") && File.Exists(dir_ + "/B"), 5000));
             Get<SerialPort>(main_, "port_").PortName = dir_ + "/A";
             Assert.Empty(DismissingMessageBoxes(() => Call(main_, "OpenPort")));
-            other_ = new FileStream(dir_ + "/B", FileMode.Open, FileAccess.ReadWrite);
+            // Unbuffered: a buffered stream would write the bytes it read back out with the next write.
+            other_ = new FileStream(dir_ + "/B", FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
         }
 
         public void Dispose()
@@ -43,14 +44,17 @@ namespace SerialWizard.Tests
         {
             List<byte> read = new List<byte>();
             byte[] buffer = new byte[64];
-            Task<int> pending = other_.ReadAsync(buffer, 0, buffer.Length);
-            while (read.Count < count && pending.Wait(milliseconds))
+            while (read.Count < count)
             {
+                Task<int> pending = other_.ReadAsync(buffer, 0, buffer.Length);
+                if (!pending.Wait(milliseconds))
+                {
+                    break;
+                }
                 for (int i = 0; i < pending.Result; i++)
                 {
                     read.Add(buffer[i]);
                 }
-                pending = other_.ReadAsync(buffer, 0, buffer.Length);
             }
             return read.ToArray();
         }
