@@ -21,13 +21,13 @@ namespace XPTable.Editors
 	/// </summary>
 	public abstract class CellEditor
 	{
-		private Table table;
-		private Cell cell;
-		private CellPos pos = CellPos.None;
+		private Table table_;
+		private Cell cell_;
+		private CellPos pos_ = CellPos.None;
 
 		public Control Control { get; set; }
-		public Cell EditingCell { get { return cell; } }
-		public Table EditingTable { get { return table; } }
+		public Cell EditingCell { get { return cell_; } }
+		public Table EditingTable { get { return table_; } }
 
 		protected abstract void SetEditLocation(Rectangle cellRect);
 		protected abstract void SetEditValue();
@@ -35,15 +35,15 @@ namespace XPTable.Editors
 
 		public virtual void StartEditing()
 		{
-			if (table == null || Control == null)
+			if (table_ == null || Control == null)
 				return;
 
-			if (Control.Parent != table)
+			if (Control.Parent != table_)
 			{
 				Control.Visible = false;
-				table.Controls.Add(Control);
+				table_.Controls.Add(Control);
 			}
-			SetEditLocation(table.CellRect(pos));
+			SetEditLocation(table_.CellRect(pos_));
 			SetEditValue();
 			Control.Visible = true;
 			Control.BringToFront();
@@ -56,7 +56,7 @@ namespace XPTable.Editors
 
 		public virtual void StopEditing()
 		{
-			if (table != null)
+			if (table_ != null)
 			{
 				SetCellValue();
 				End(true);
@@ -65,61 +65,61 @@ namespace XPTable.Editors
 
 		public virtual void CancelEditing()
 		{
-			if (table != null)
+			if (table_ != null)
 				End(false);
 		}
 
 		internal void Begin(Table table, Cell cell, CellPos pos)
 		{
-			this.table = table;
-			this.cell = cell;
-			this.pos = pos;
+			table_ = table;
+			cell_ = cell;
+			pos_ = pos;
 		}
 
 		private void End(bool stored)
 		{
-			Table t = table;
-			Cell c = cell;
-			table = null;
-			cell = null;
-			t.EditEnded(this, c, pos, stored);
+			Table t = table_;
+			Cell c = cell_;
+			table_ = null;
+			cell_ = null;
+			t.EditEnded(this, c, pos_, stored);
 		}
 	}
 
 	// The editor of a text column that has none: Return or leaving stores, Escape cancels.
 	internal class TextCellEditor : CellEditor
 	{
-		private readonly TextBox textBox = new TextBox();
+		private readonly TextBox textBox_ = new TextBox();
 
 		public TextCellEditor()
 		{
-			textBox.AutoSize = false;
-			textBox.BorderStyle = BorderStyle.FixedSingle;
-			textBox.KeyDown += new KeyEventHandler(OnKeyDown);
-			textBox.LostFocus += new EventHandler(OnLostFocus);
-			Control = textBox;
+			textBox_.AutoSize = false;
+			textBox_.BorderStyle = BorderStyle.FixedSingle;
+			textBox_.KeyDown += new KeyEventHandler(OnKeyDown);
+			textBox_.LostFocus += new EventHandler(OnLostFocus);
+			Control = textBox_;
 		}
 
 		public override void StartEditing()
 		{
 			base.StartEditing();
-			textBox.SelectAll();
-			textBox.Focus();
+			textBox_.SelectAll();
+			textBox_.Focus();
 		}
 
 		protected override void SetEditLocation(Rectangle cellRect)
 		{
-			textBox.Bounds = new Rectangle(cellRect.X, cellRect.Y, cellRect.Width - 1, cellRect.Height - 1);
+			textBox_.Bounds = new Rectangle(cellRect.X, cellRect.Y, cellRect.Width - 1, cellRect.Height - 1);
 		}
 
 		protected override void SetEditValue()
 		{
-			textBox.Text = EditingCell.Text;
+			textBox_.Text = EditingCell.Text;
 		}
 
 		protected override void SetCellValue()
 		{
-			EditingCell.Text = textBox.Text;
+			EditingCell.Text = textBox_.Text;
 		}
 
 		private void OnKeyDown(object sender, KeyEventArgs e)

@@ -65,7 +65,7 @@ namespace XPTable.Models
 
 	public class TextColumn : Column
 	{
-		private CellEditor textEditor;
+		private CellEditor textEditor_;
 
 		public TextColumn(string text, int width) : base(text, width)
 		{
@@ -73,7 +73,7 @@ namespace XPTable.Models
 
 		internal override CellEditor DefaultEditor
 		{
-			get { return textEditor ?? (textEditor = new TextCellEditor()); }
+			get { return textEditor_ ?? (textEditor_ = new TextCellEditor()); }
 		}
 	}
 
@@ -105,7 +105,7 @@ namespace XPTable.Models
 	// Each change to the rows, cells or text repaints the table showing the model.
 	public class TableModel
 	{
-		private int rowHeight = 18;
+		private int rowHeight_ = 18;
 
 		internal Table Table;
 
@@ -118,8 +118,8 @@ namespace XPTable.Models
 
 		public int RowHeight
 		{
-			get { return rowHeight; }
-			set { rowHeight = Math.Max(1, value); Changed(); }
+			get { return rowHeight_; }
+			set { rowHeight_ = Math.Max(1, value); Changed(); }
 		}
 
 		internal void Changed()
@@ -131,35 +131,35 @@ namespace XPTable.Models
 
 	public class RowCollection
 	{
-		private readonly List<Row> rows = new List<Row>();
-		private readonly TableModel owner;
+		private readonly List<Row> rows_ = new List<Row>();
+		private readonly TableModel owner_;
 
 		internal RowCollection(TableModel owner)
 		{
-			this.owner = owner;
+			owner_ = owner;
 		}
 
-		public Row this[int index] { get { return rows[index]; } }
-		public int Count { get { return rows.Count; } }
+		public Row this[int index] { get { return rows_[index]; } }
+		public int Count { get { return rows_.Count; } }
 
 		public int Add(Row row)
 		{
-			row.Model = owner;
-			rows.Add(row);
-			owner.Changed();
-			return rows.Count - 1;
+			row.Model = owner_;
+			rows_.Add(row);
+			owner_.Changed();
+			return rows_.Count - 1;
 		}
 
 		public void Remove(Row row)
 		{
-			rows.Remove(row);
-			owner.Changed();
+			rows_.Remove(row);
+			owner_.Changed();
 		}
 
 		public void Clear()
 		{
-			rows.Clear();
-			owner.Changed();
+			rows_.Clear();
+			owner_.Changed();
 		}
 	}
 
@@ -186,34 +186,34 @@ namespace XPTable.Models
 
 	public class CellCollection
 	{
-		private readonly List<Cell> cells = new List<Cell>();
-		private readonly Row owner;
+		private readonly List<Cell> cells_ = new List<Cell>();
+		private readonly Row owner_;
 
 		internal CellCollection(Row owner)
 		{
-			this.owner = owner;
+			owner_ = owner;
 		}
 
-		public Cell this[int index] { get { return cells[index]; } }
-		public int Count { get { return cells.Count; } }
+		public Cell this[int index] { get { return cells_[index]; } }
+		public int Count { get { return cells_.Count; } }
 
 		public void Add(Cell cell)
 		{
-			cell.Owner = owner;
-			cells.Add(cell);
-			owner.Changed();
+			cell.Owner = owner_;
+			cells_.Add(cell);
+			owner_.Changed();
 		}
 
 		public void RemoveAt(int index)
 		{
-			cells.RemoveAt(index);
-			owner.Changed();
+			cells_.RemoveAt(index);
+			owner_.Changed();
 		}
 	}
 
 	public class Cell
 	{
-		private string text;
+		private string text_;
 
 		internal Row Owner;
 
@@ -223,16 +223,16 @@ namespace XPTable.Models
 
 		public Cell(string text, Image image)
 		{
-			this.text = text;
+			text_ = text;
 			Image = image;
 		}
 
 		public string Text
 		{
-			get { return text; }
+			get { return text_; }
 			set
 			{
-				text = value;
+				text_ = value;
 				if (Owner != null)
 					Owner.Changed();
 			}

@@ -17,18 +17,18 @@ namespace XPTable.Models
 	/// </summary>
 	public class Table : ScrollableControl, ISupportInitialize
 	{
-		private ColumnModel columnModel;
-		private TableModel tableModel;
-		private Font headerFont;
-		private GridLines gridLines;
-		private CellPos focused = CellPos.None;
-		private int selected = -1;
-		private CellEditor editor;
-		private CellPos editing = CellPos.None;
+		private ColumnModel columnModel_;
+		private TableModel tableModel_;
+		private Font headerFont_;
+		private GridLines gridLines_;
+		private CellPos focused_ = CellPos.None;
+		private int selected_ = -1;
+		private CellEditor editor_;
+		private CellPos editing_ = CellPos.None;
 		// The cell pressed by a single click, until the button is released.
-		private CellPos pressed = CellPos.None;
-		private bool editOnRelease;
-		private readonly Timer editTimer = new Timer();
+		private CellPos pressed_ = CellPos.None;
+		private bool editOnRelease_;
+		private readonly Timer editTimer_ = new Timer();
 		private static readonly Keys[] InputKeys = { Keys.Up, Keys.Down, Keys.Left, Keys.Right, Keys.Return,
 			Keys.Delete, Keys.Insert, Keys.F2 };
 
@@ -39,7 +39,7 @@ namespace XPTable.Models
 			BackColor = SystemColors.Window;
 			AutoScroll = true;
 			EditStartAction = EditStartAction.CustomKey;
-			editTimer.Tick += new EventHandler(EditTimerTick);
+			editTimer_.Tick += new EventHandler(EditTimerTick);
 		}
 
 		public event CellMouseEventHandler CellClick;
@@ -49,50 +49,50 @@ namespace XPTable.Models
 
 		public ColumnModel ColumnModel
 		{
-			get { return columnModel; }
-			set { columnModel = value; ModelChanged(); }
+			get { return columnModel_; }
+			set { columnModel_ = value; ModelChanged(); }
 		}
 
 		public TableModel TableModel
 		{
-			get { return tableModel; }
+			get { return tableModel_; }
 			set
 			{
 				CancelEditing();
-				if (tableModel != null)
-					tableModel.Table = null;
-				tableModel = value;
+				if (tableModel_ != null)
+					tableModel_.Table = null;
+				tableModel_ = value;
 				if (value != null)
 					value.Table = this;
 				ModelChanged();
 			}
 		}
 
-		public int RowCount { get { return tableModel == null ? 0 : tableModel.Rows.Count; } }
+		public int RowCount { get { return tableModel_ == null ? 0 : tableModel_.Rows.Count; } }
 
-		public int[] SelectedIndicies { get { return selected < 0 ? new int[0] : new int[] { selected }; } }
+		public int[] SelectedIndicies { get { return selected_ < 0 ? new int[0] : new int[] { selected_ }; } }
 
-		public Row[] SelectedItems { get { return selected < 0 ? new Row[0] : new[] { tableModel.Rows[selected] }; } }
+		public Row[] SelectedItems { get { return selected_ < 0 ? new Row[0] : new[] { tableModel_.Rows[selected_] }; } }
 
 		// Setting it also selects the row and scrolls it into view.
 		public CellPos FocusedCell
 		{
-			get { return focused; }
+			get { return focused_; }
 			set
 			{
-				editTimer.Stop();
-				focused = value;
-				selected = value.Row >= 0 && value.Row < RowCount ? value.Row : -1;
-				int top = RowTop(Math.Max(0, selected));
+				editTimer_.Stop();
+				focused_ = value;
+				selected_ = value.Row >= 0 && value.Row < RowCount ? value.Row : -1;
+				int top = RowTop(Math.Max(0, selected_));
 				int dy = top < HeaderHeight ? top - HeaderHeight : Math.Max(0, Math.Min(top - HeaderHeight,
 					top + RowHeight - ClientSize.Height));
-				if (selected >= 0 && dy != 0)
+				if (selected_ >= 0 && dy != 0)
 					AutoScrollPosition = new Point(-AutoScrollPosition.X, dy - AutoScrollPosition.Y);
 				Invalidate();
 			}
 		}
 
-		public CellPos EditingCell { get { return editing; } }
+		public CellPos EditingCell { get { return editing_; } }
 
 		public Keys CustomEditKey { get; set; }
 
@@ -100,47 +100,47 @@ namespace XPTable.Models
 
 		public GridLines GridLines
 		{
-			get { return gridLines; }
-			set { gridLines = value; Invalidate(); }
+			get { return gridLines_; }
+			set { gridLines_ = value; Invalidate(); }
 		}
 
 		public Font HeaderFont
 		{
-			get { return headerFont ?? Font; }
-			set { headerFont = value; ModelChanged(); }
+			get { return headerFont_ ?? Font; }
+			set { headerFont_ = value; ModelChanged(); }
 		}
 
-		private int RowHeight { get { return tableModel == null ? 18 : tableModel.RowHeight; } }
+		private int RowHeight { get { return tableModel_ == null ? 18 : tableModel_.RowHeight; } }
 
 		private int HeaderHeight { get { return HeaderFont.Height + 6; } }
 
-		private int ColumnCount { get { return columnModel == null ? 0 : columnModel.Columns.Count; } }
+		private int ColumnCount { get { return columnModel_ == null ? 0 : columnModel_.Columns.Count; } }
 
 		public void EditCell(int row, int column)
 		{
 			StopEditing();
 			Cell cell = CellAt(new CellPos(row, column));
 			CellEditor cellEditor = cell == null ? null :
-				columnModel.Columns[column].Editor ?? columnModel.Columns[column].DefaultEditor;
+				columnModel_.Columns[column].Editor ?? columnModel_.Columns[column].DefaultEditor;
 			if (cellEditor != null)
 			{
-				FocusedCell = editing = new CellPos(row, column);
-				editor = cellEditor;
-				cellEditor.Begin(this, cell, editing);
+				FocusedCell = editing_ = new CellPos(row, column);
+				editor_ = cellEditor;
+				cellEditor.Begin(this, cell, editing_);
 				cellEditor.StartEditing();
 			}
 		}
 
 		public void StopEditing()
 		{
-			if (editor != null)
-				editor.StopEditing();
+			if (editor_ != null)
+				editor_.StopEditing();
 		}
 
 		public void CancelEditing()
 		{
-			if (editor != null)
-				editor.CancelEditing();
+			if (editor_ != null)
+				editor_.CancelEditing();
 		}
 
 		void ISupportInitialize.BeginInit()
@@ -155,11 +155,11 @@ namespace XPTable.Models
 		// so re-entrant calls do nothing.
 		internal void EditEnded(CellEditor ended, Cell cell, CellPos pos, bool stored)
 		{
-			if (ended != editor)
+			if (ended != editor_)
 				return;
 
-			editor = null;
-			editing = CellPos.None;
+			editor_ = null;
+			editing_ = CellPos.None;
 			if (ended.Control != null)
 			{
 				if (ended.Control.ContainsFocus)
@@ -174,18 +174,18 @@ namespace XPTable.Models
 		// In client coordinates, grid lines included.
 		internal Rectangle CellRect(CellPos pos)
 		{
-			return new Rectangle(ColumnLeft(pos.Column), RowTop(pos.Row), columnModel.Columns[pos.Column].Width,
+			return new Rectangle(ColumnLeft(pos.Column), RowTop(pos.Row), columnModel_.Columns[pos.Column].Width,
 				RowHeight);
 		}
 
 		internal void ModelChanged()
 		{
 			int count = RowCount;
-			if (editing.Row >= count)
+			if (editing_.Row >= count)
 				CancelEditing();
-			if (focused.Row >= count)
-				focused = count > 0 ? new CellPos(count - 1, focused.Column) : CellPos.None;
-			selected = Math.Min(selected, count - 1);
+			if (focused_.Row >= count)
+				focused_ = count > 0 ? new CellPos(count - 1, focused_.Column) : CellPos.None;
+			selected_ = Math.Min(selected_, count - 1);
 			AutoScrollMinSize = new Size(ColumnLeft(ColumnCount), HeaderHeight + count * RowHeight);
 			Invalidate();
 		}
@@ -197,7 +197,7 @@ namespace XPTable.Models
 
 		private int ColumnLeft(int column)
 		{
-			return columnModel == null ? 0 : AutoScrollPosition.X + columnModel.Left(column);
+			return columnModel_ == null ? 0 : AutoScrollPosition.X + columnModel_.Left(column);
 		}
 
 		private CellPos HitTest(Point pt)
@@ -215,7 +215,7 @@ namespace XPTable.Models
 		{
 			if (pos.Row < 0 || pos.Row >= RowCount || pos.Column < 0 || pos.Column >= ColumnCount)
 				return null;
-			CellCollection cells = tableModel.Rows[pos.Row].Cells;
+			CellCollection cells = tableModel_.Rows[pos.Row].Cells;
 			return pos.Column < cells.Count ? cells[pos.Column] : null;
 		}
 
@@ -227,9 +227,9 @@ namespace XPTable.Models
 
 		private void EditTimerTick(object sender, EventArgs e)
 		{
-			editTimer.Stop();
-			if (editor == null)
-				EditCell(focused.Row, focused.Column);
+			editTimer_.Stop();
+			if (editor_ == null)
+				EditCell(focused_.Row, focused_.Column);
 		}
 
 		protected override void OnMouseDown(MouseEventArgs e)
@@ -237,36 +237,36 @@ namespace XPTable.Models
 			base.OnMouseDown(e);
 			Focus();
 			StopEditing();
-			editTimer.Stop();
-			pressed = HitTest(e.Location);
-			if (pressed.Row < 0)
+			editTimer_.Stop();
+			pressed_ = HitTest(e.Location);
+			if (pressed_.Row < 0)
 				return;
 
 			// Mono reports the second press of a double click as a mouse down with Clicks == 2.
-			editOnRelease = e.Clicks == 1 && e.Button == MouseButtons.Left && pressed.Same(focused) &&
+			editOnRelease_ = e.Clicks == 1 && e.Button == MouseButtons.Left && pressed_.Same(focused_) &&
 				(EditStartAction & EditStartAction.SingleClick) != 0;
-			FocusedCell = pressed;
+			FocusedCell = pressed_;
 			if (e.Clicks > 1)
 			{
-				RaiseMouse(CellDoubleClick, pressed);
-				pressed = CellPos.None;
+				RaiseMouse(CellDoubleClick, pressed_);
+				pressed_ = CellPos.None;
 			}
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			base.OnMouseUp(e);
-			CellPos pos = pressed;
-			pressed = CellPos.None;
+			CellPos pos = pressed_;
+			pressed_ = CellPos.None;
 			if (pos.Row >= 0 && HitTest(e.Location).Same(pos))
 			{
 				RaiseMouse(CellClick, pos);
 
 				// The edit waits out the double-click time, so that a double click cancels it.
-				if (editOnRelease && editor == null && pos.Same(focused))
+				if (editOnRelease_ && editor_ == null && pos.Same(focused_))
 				{
-					editTimer.Interval = SystemInformation.DoubleClickTime;
-					editTimer.Start();
+					editTimer_.Interval = SystemInformation.DoubleClickTime;
+					editTimer_.Start();
 				}
 			}
 		}
@@ -292,20 +292,20 @@ namespace XPTable.Models
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
 			base.OnKeyDown(e);
-			editTimer.Stop();
-			Cell cell = CellAt(focused);
-			if (editor == null && cell != null && CellKeyDown != null)
-				CellKeyDown(this, new CellKeyEventArgs(e.KeyCode, cell, focused.Row, focused.Column, this));
-			if (editor != null || RowCount == 0)
+			editTimer_.Stop();
+			Cell cell = CellAt(focused_);
+			if (editor_ == null && cell != null && CellKeyDown != null)
+				CellKeyDown(this, new CellKeyEventArgs(e.KeyCode, cell, focused_.Row, focused_.Column, this));
+			if (editor_ != null || RowCount == 0)
 				return;
 
 			if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down)
 			{
-				int row = focused.Row + (e.KeyCode == Keys.Up ? -1 : 1);
-				FocusedCell = new CellPos(Math.Max(0, Math.Min(RowCount - 1, row)), Math.Max(0, focused.Column));
+				int row = focused_.Row + (e.KeyCode == Keys.Up ? -1 : 1);
+				FocusedCell = new CellPos(Math.Max(0, Math.Min(RowCount - 1, row)), Math.Max(0, focused_.Column));
 			}
 			else if (e.KeyCode == CustomEditKey && (EditStartAction & EditStartAction.CustomKey) != 0)
-				EditCell(focused.Row, focused.Column);
+				EditCell(focused_.Row, focused_.Column);
 		}
 
 		protected override void OnPaint(PaintEventArgs e)
@@ -324,26 +324,26 @@ namespace XPTable.Models
 				{
 					CellPos pos = new CellPos(row, column);
 					Rectangle rect = CellRect(pos);
-					Column col = columnModel.Columns[column];
+					Column col = columnModel_.Columns[column];
 					if (!rect.IntersectsWith(e.ClipRectangle))
 						continue;
 					GraphicsState cellState = g.Save();
 					g.IntersectClip(rect);
 					(col.Renderer ?? DefaultCellRenderer.Instance).Paint(new PaintCellEventArgs(g, CellAt(pos), rect,
-						pos.Same(focused), row == selected, this, col.Alignment));
+						pos.Same(focused_), row == selected_, this, col.Alignment));
 					g.Restore(cellState);
 				}
-				if ((gridLines & GridLines.Rows) != 0)
+				if ((gridLines_ & GridLines.Rows) != 0)
 					g.DrawLine(SystemPens.ControlDark, ColumnLeft(0), RowTop(row + 1) - 1, right, RowTop(row + 1) - 1);
 			}
-			for (int column = 1; (gridLines & GridLines.Columns) != 0 && column <= ColumnCount; column++)
+			for (int column = 1; (gridLines_ & GridLines.Columns) != 0 && column <= ColumnCount; column++)
 				g.DrawLine(SystemPens.ControlDark, ColumnLeft(column) - 1, header, ColumnLeft(column) - 1, bottom);
 			g.Restore(state);
 
 			g.FillRectangle(SystemBrushes.Control, 0, 0, ClientSize.Width, header);
 			for (int column = 0; column < ColumnCount; column++)
 			{
-				Column col = columnModel.Columns[column];
+				Column col = columnModel_.Columns[column];
 				Rectangle rect = new Rectangle(ColumnLeft(column) + 3, 0, col.Width - 6, header);
 				TextRenderer.DrawText(g, col.Text, HeaderFont, rect, SystemColors.ControlText,
 					CellRenderer.TextFlags(col.Alignment));
