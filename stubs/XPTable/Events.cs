@@ -14,16 +14,14 @@ namespace XPTable.Events
 
 	public class CellEditEventArgs : EventArgs
 	{
-		internal CellEditEventArgs(Cell cell, int row, int column)
+		internal CellEditEventArgs(Cell cell, int row)
 		{
 			Cell = cell;
 			Row = row;
-			Column = column;
 		}
 
 		public Cell Cell { get; }
 		public int Row { get; }
-		public int Column { get; }
 	}
 
 	/// <summary>
@@ -47,20 +45,16 @@ namespace XPTable.Events
 
 	public class CellKeyEventArgs : EventArgs
 	{
-		internal CellKeyEventArgs(Keys keyCode, Cell cell, int row, int column, Table table)
+		internal CellKeyEventArgs(Keys keyCode, Cell cell, int row)
 		{
 			KeyCode = keyCode;
 			Cell = cell;
 			Row = row;
-			Column = column;
-			Table = table;
 		}
 
 		public Keys KeyCode { get; }
 		public Cell Cell { get; }
 		public int Row { get; }
-		public int Column { get; }
-		public Table Table { get; }
 	}
 
 	public class PaintCellEventArgs : EventArgs

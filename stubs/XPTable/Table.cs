@@ -168,7 +168,7 @@ namespace XPTable.Models
 			}
 			Invalidate();
 			if (stored && EditingStopped != null)
-				EditingStopped(this, new CellEditEventArgs(cell, pos.Row, pos.Column));
+				EditingStopped(this, new CellEditEventArgs(cell, pos.Row));
 		}
 
 		// In client coordinates, grid lines included.
@@ -295,7 +295,7 @@ namespace XPTable.Models
 			editTimer_.Stop();
 			Cell cell = CellAt(focused_);
 			if (editor_ == null && cell != null && CellKeyDown != null)
-				CellKeyDown(this, new CellKeyEventArgs(e.KeyCode, cell, focused_.Row, focused_.Column, this));
+				CellKeyDown(this, new CellKeyEventArgs(e.KeyCode, cell, focused_.Row));
 			if (editor_ != null || RowCount == 0)
 				return;
 
