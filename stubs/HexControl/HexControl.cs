@@ -14,7 +14,7 @@ namespace HexControl
     /// </summary>
     public interface IRange
     {
-        int Start { get; set; }
+        int Start { get; }
         int Length { get; set; }
         bool Enabled { get; set; }
         Brush BackGround { get; set; }
@@ -37,7 +37,7 @@ namespace HexControl
                 length_ = length;
             }
 
-            public int Start { get { return start_; } set { start_ = value; owner_.Invalidate(); } }
+            public int Start { get { return start_; } }
             public int Length { get { return length_; } set { length_ = value; owner_.Invalidate(); } }
             public bool Enabled { get { return enabled_; } set { enabled_ = value; owner_.Invalidate(); } }
             public Brush BackGround { get { return background_; } set { background_ = value; owner_.Invalidate(); } }

@@ -50,7 +50,6 @@ namespace XPTable.Models
 		{
 			Text = text;
 			Width = width;
-			Sortable = true;
 		}
 
 		public string Text { get; set; }
