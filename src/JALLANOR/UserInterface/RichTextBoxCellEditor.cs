@@ -65,6 +65,10 @@ namespace JALLANOR.UserInterface
                 Editor.ShowCaret = false;
                 JALLANOR.Win32.NativeMethods.RenderControlTo(Control, gr);
                 Editor.ShowCaret = true;
+				// The cell's previous snapshot is no longer drawn, so its handle is released.
+				Bitmap previous = EditingCell.Tag as Bitmap;
+				if( previous != null )
+					previous.Dispose();
 				EditingCell.Tag = bitmap;
 			}
 
