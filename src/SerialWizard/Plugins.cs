@@ -19,7 +19,7 @@ namespace SerialWizard
                 var probeFile = files[i];
                 try
                 {
-                    // Only the first type in each library that implements IFrameParser is used;
+                    // Only the first concrete type in each library that implements IFrameParser is used;
                     // other parser types in the same file are ignored.
                     var pluginType = GetPluginType(probeFile);
                     if (null != pluginType)
@@ -70,9 +70,9 @@ namespace SerialWizard
             for (var i = 0; i < dllTypes.Length; i++)
             {
                 var dllType = dllTypes[i];
-                // IsAssignableFrom also matches interfaces and abstract types, which then fail at
-                // construction and are skipped by the caller.
-                if (typeof(IFrameParser).IsAssignableFrom(dllType))
+                // IsAssignableFrom also matches interfaces and abstract types, which can't be
+                // constructed, so those are passed over.
+                if (typeof(IFrameParser).IsAssignableFrom(dllType) && !dllType.IsAbstract)
                 {
                     return dllType;
                 }

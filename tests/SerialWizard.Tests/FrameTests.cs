@@ -1,14 +1,29 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using HexControl;
+using SerialWizard.Docking;
 using SerialWizard.Frames;
 using SerialWizard.FrameView;
 using Xunit;
+using static SerialWizard.Tests.TestHelpers;
 
 namespace SerialWizard.Tests
 {
+    public abstract class ParserBase : IFrameParser
+    {
+        public abstract string Name { get; }
+        public void Initialize(IFrameView view) { }
+        public void Parse(byte[] data) { }
+    }
+
+    public class ConcreteParser : ParserBase
+    {
+        public override string Name { get { return "Concrete parser"; } }
+    }
+
     public class FrameTests
     {
         [Fact]
@@ -32,6 +47,29 @@ namespace SerialWizard.Tests
             item.DropDownItems[1].PerformClick();
             item.PerformClick();
             Assert.Equal(1, clicks);
+
+            string abstractFirst = Path.Combine(dir, "abstract-first");
+            Directory.CreateDirectory(abstractFirst);
+            File.Copy(typeof(FrameTests).Assembly.Location, Path.Combine(abstractFirst, "Parsers.dll"));
+            menu = new ToolStripMenuItem("Plugins");
+            Plugins.LoadPlugins(abstractFirst, menu, null, delegate { });
+            Assert.Equal("Concrete parser", ((ToolStripItem)Assert.Single(menu.DropDownItems)).Text);
+        }
+
+        [Fact]
+        public void OnlyAColourCanBeDroppedOnAFrameNode()
+        {
+            using (FrameList list = new FrameList("Frames", null))
+            {
+                list.Show();
+                TreeNode node = list.Frames.Nodes.Add("Frame");
+                Point over = list.Frames.PointToScreen(new Point(node.Bounds.X + 2, node.Bounds.Y + 2));
+                DragEventArgs text = new DragEventArgs(new DataObject("text"), 0, over.X, over.Y, DragDropEffects.All, DragDropEffects.None);
+                DragEventArgs colour = new DragEventArgs(new DataObject(Color.Red), 0, over.X, over.Y, DragDropEffects.All, DragDropEffects.None);
+                Call(list, "tvFrames_DragOver", list.Frames, text);
+                Call(list, "tvFrames_DragOver", list.Frames, colour);
+                Assert.Equal(new[] { DragDropEffects.None, DragDropEffects.Copy }, new[] { text.Effect, colour.Effect });
+            }
         }
 
         [Fact]

@@ -11,6 +11,9 @@ namespace SerialWizard.Tests
         [InlineData("ABC", new byte[] { 0xAB, 0xC0 })]
         [InlineData("\"AB\"<0102>", new byte[] { 0x41, 0x42, 0x01, 0x02, 0x03 })]
         [InlineData("01 <02 04>", new byte[] { 0x01, 0x02, 0x04, 0x06 })]
+        [InlineData("01\r\n<02\t04>", new byte[] { 0x01, 0x02, 0x04, 0x06 })]
+        [InlineData("41 ; 4G \"<", new byte[] { 0x41 })]
+        [InlineData("<>", new byte[] { 0x00 })]
         public void ParsesHexAsciiAndLrc(string command, byte[] expected)
         {
             InputStreamParser parser = new InputStreamParser();

@@ -38,15 +38,19 @@ namespace SerialWizard.Tests
         public void SavedCommandsLoadBackWithTheirDescriptions()
         {
             string file = Path.GetTempFileName();
-            File.WriteAllLines(file, new[] { "41 42;first", "\"AB\"", "", "01;two;three" });
+            File.WriteAllLines(file, new[] { "41 42;first", "\"AB\"", "", "01;two;three", "41 \\;x;a\\;b" });
             window_.LoadFromFile(file);
-            Assert.Equal(new[] { "41 42|first", "\"AB\"|", "01|" }, Rows());
+            Assert.Equal(new[] { "41 42|first", "\"AB\"|", "01|", "41 ;x|a;b" }, Rows());
 
             window_.SaveToFile(file);
             window_.LoadFromFile(file);
-            File.Delete(file);
-            Assert.Equal(new[] { "41 42|first", "\"AB\"|", "01|" }, Rows());
+            Assert.Equal(new[] { "41 42|first", "\"AB\"|", "01|", "41 ;x|a;b" }, Rows());
             Assert.False(window_.Dirty);
+
+            File.WriteAllText(file, "\n");
+            window_.LoadFromFile(file);
+            File.Delete(file);
+            Assert.Equal(new[] { "|" }, Rows());
         }
 
         [Fact]
@@ -76,7 +80,11 @@ namespace SerialWizard.Tests
             table_.TableModel.Rows[0].Cells[0].Text = "41";
             table_.FocusedCell = new CellPos(0, 0);
             Key(Keys.Return);
-            Assert.Equal(new[] { "41" }, sent);
+            table_.TableModel.Rows[0].Cells[1].Text = "first";
+            table_.FocusedCell = new CellPos(0, 1);
+            Key(Keys.Return);
+            Call(table_, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 2, 350, (int)Call(table_, "RowTop", 0) + 2, 0));
+            Assert.Equal(new[] { "41", "41", "41" }, sent);
 
             Key(Keys.Insert);
             Assert.Equal(2, table_.RowCount);
@@ -89,7 +97,7 @@ namespace SerialWizard.Tests
             Assert.Equal(new[] { "|" }, Rows());
             Assert.True(window_.Dirty);
             Key(Keys.Return);
-            Assert.Single(sent);
+            Assert.Equal(3, sent.Count);
         }
     }
 }

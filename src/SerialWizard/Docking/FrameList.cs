@@ -46,19 +46,21 @@ namespace SerialWizard.Docking
         #region Event Handlers
 
         /// <summary>
-        /// Copy is offered only while the pointer is over a node; empty space rejects the drop.
+        /// Copy is offered only for a colour while the pointer is over a node; other data and empty
+        /// space reject the drop.
         /// </summary>
         void tvFrames_DragOver(object sender, DragEventArgs e)
         {
             // Drag coordinates are in screen space and must be converted to tree client
             // coordinates before hit testing.
             var node = tvFrames.GetNodeAt(tvFrames.PointToClient(new Point(e.X, e.Y)));
-            e.Effect = node == null ? DragDropEffects.None : DragDropEffects.Copy;
+            e.Effect = node == null || !e.Data.GetDataPresent(typeof(Color)) ? DragDropEffects.None
+                : DragDropEffects.Copy;
         }
 
         void tvFrames_DragDrop(object sender, DragEventArgs e)
         {
-            // The dragged data must carry a Color, or the unboxing cast throws.
+            // DragOver lets only a Color be dropped, so the unboxing cast holds.
             var color = (Color)e.Data.GetData(typeof(Color));
             var node = tvFrames.GetNodeAt(tvFrames.PointToClient(new Point(e.X, e.Y)));
             if (null != node)

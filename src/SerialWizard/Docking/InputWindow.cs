@@ -142,11 +142,11 @@ namespace SerialWizard.Docking
         /// </summary>   
         private void lvCommands_CellDoubleClick(object sender, CellMouseEventArgs e)
         {
-            // Column 0 is the command and column 1 the description. The details column is
-            // excluded, so clicking it only shows the message.
+            // Column 0 is the command and column 1 the description; either sends the row's command.
+            // The details column is excluded, so clicking it only shows the message.
             if (e.Column < 2)
             {
-                TrySendCommand(e.Cell.Text);
+                TrySendCommand(lvCommands.TableModel.Rows[e.Row].Cells[0].Text);
             }
         }
 
@@ -154,10 +154,10 @@ namespace SerialWizard.Docking
         {
             switch (e.KeyCode)
             {
-                // Return sends, Delete removes the row that has the key, and Insert appends a
-                // blank row at the end and starts editing it.
+                // Return sends the row's command, Delete removes the row that has the key, and
+                // Insert appends a blank row at the end and starts editing it.
                 case Keys.Return:
-                    TrySendCommand(e.Cell.Text);
+                    TrySendCommand(lvCommands.TableModel.Rows[e.Row].Cells[0].Text);
                     break;
 
                 case Keys.Delete:
@@ -400,10 +400,11 @@ namespace SerialWizard.Docking
 
                     if (collection[0].Text.Length > 0)
                     {
-                        // One line per row, as "command;description". Rows with an empty command
-                        // are not written.
+                        // One line per row, as "command;description", with a ';' in either
+                        // written as "\;". Rows with an empty command are not written.
                         writer.WriteLine(String.Format(
-                            "{0};{1}", collection[0].Text, collection[1].Text));
+                            "{0};{1}", collection[0].Text.Replace(";", "\\;"),
+                            collection[1].Text.Replace(";", "\\;")));
                     }
                 }
             }
@@ -412,7 +413,6 @@ namespace SerialWizard.Docking
         public void LoadFromFile(string fileName)
         {
             Activate();
-            // A file with only blank lines leaves the table with no rows.
             lvCommands.TableModel.Rows.Clear();
 
             string line;
@@ -423,14 +423,20 @@ namespace SerialWizard.Docking
                     line = line.Trim();
                     if (line.Length > 0)
                     {
-                        // Text before the first ';' is the command. The description is kept only
-                        // when the line holds exactly one ';'.
-                        string[] items = System.Text.RegularExpressions.Regex.Split(line, ";");
-                        int index = AddRow(items[0], (items.Length == 2 ? items[1] : ""));
+                        // Text before the first ';' that is not written "\;" is the command. The
+                        // description is kept only when the line holds exactly one such ';'.
+                        string[] items = System.Text.RegularExpressions.Regex.Split(line, @"(?<!\\);");
+                        int index = AddRow(items[0].Replace("\\;", ";"),
+                            (items.Length == 2 ? items[1].Replace("\\;", ";") : ""));
                         lvCommands.EditCell(index, 0);
                         lvCommands.StopEditing();
                     }
                 }
+            }
+            // A file with only blank lines gets one blank row to type into.
+            if (lvCommands.RowCount == 0)
+            {
+                AddEmptyCommand(false);
             }
             // Cleared after the rows are added, as storing each one marks the list changed.
             dirty_ = false;

@@ -208,13 +208,19 @@ namespace SerialWizard.InputStream
 							if( state != InputStreamState.StartString )
 							{
 								UpdateTokenType( TokenType.Comment, ref result, ref offset, sb );
+								// A comment runs to the end of the input.
+								if( result == TokenType.Comment )
+									offset = stream.Length - 1;
 							}
 							else
 								goto default;
 							break;
 						case ' ':
-							// Outside quotes a blank only separates hex bytes: it ends a pending run
-							// and is then skipped.
+						case '\t':
+						case '\r':
+						case '\n':
+							// Outside quotes white space only separates hex bytes: it ends a pending
+							// run and is then skipped.
 							if( state != InputStreamState.StartString )
 							{
 								if( sb.Length > 0 )
@@ -255,7 +261,8 @@ namespace SerialWizard.InputStream
 		private byte LRC( byte[] data, int offset )
 		{
 			byte lrc = 0;
-			for( int i = offset; i < data.Length; i++ )
+			// data is still null when no byte came before, as in "<>"; the LRC is then 00.
+			for( int i = offset; data != null && i < data.Length; i++ )
 			{
 				lrc ^= data[i];
 			}
@@ -272,6 +279,7 @@ namespace SerialWizard.InputStream
 		private byte[] HexToByteArray( string value )
 		{
 			// An odd digit count is padded on the right, so "ABC" yields AB C0.
+			int length = value.Length;
 			if( value.Length % 2 != 0 )
 				value += "0";
 			byte[] result = new byte[value.Length / 2];
@@ -281,9 +289,9 @@ namespace SerialWizard.InputStream
 				int d;
 				if( !IsValidHexNumber( hexNum, out d ) )
 				{
-					// offset is past the token here, so offset - value.Length + i maps back to the
-					// pair in the input.
-					AddParseResult( string.Format( "Invalid hexadecimal value." ), new TokenHotSpot[] { new TokenHotSpot( offset - value.Length + i, 2, HotSpotType.Error ) } );
+					// offset is past the token here, so offset - length + i maps back to the pair
+					// in the input.
+					AddParseResult( string.Format( "Invalid hexadecimal value." ), new TokenHotSpot[] { new TokenHotSpot( offset - length + i, 2, HotSpotType.Error ) } );
 				}
 				else
 				{
