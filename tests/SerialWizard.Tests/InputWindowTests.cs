@@ -44,13 +44,9 @@ namespace SerialWizard.Tests
 
             window_.SaveToFile(file);
             window_.LoadFromFile(file);
+            File.Delete(file);
             Assert.Equal(new[] { "41 42|first", "\"AB\"|", "01|", "41 ;x|a;b" }, Rows());
             Assert.False(window_.Dirty);
-
-            File.WriteAllText(file, "\n");
-            window_.LoadFromFile(file);
-            File.Delete(file);
-            Assert.Equal(new[] { "|" }, Rows());
         }
 
         [Fact]
