@@ -19,8 +19,8 @@ namespace SerialWizard
                 var probeFile = files[i];
                 try
                 {
-                    // Only the first concrete type in each library that implements IFrameParser is used;
-                    // other parser types in the same file are ignored.
+                    // Only the first concrete type in each library that implements IFrameParser is
+                    // used; other parser types in the same file are ignored.
                     var pluginType = GetPluginType(probeFile);
                     if (null != pluginType)
                     {
