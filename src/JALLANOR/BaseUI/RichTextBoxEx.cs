@@ -22,7 +22,7 @@ namespace JALLANOR.BaseUI
 		{
 			Select(start, length);
 			NativeMethods.SetSelectionUnderlineStyle(new HandleRef(this, Handle), style);
-			NativeMethods.SetSectionUnderlineColor(new HandleRef(this, Handle), color);
+			NativeMethods.SetSelectionUnderlineColor(new HandleRef(this, Handle), color);
 		}
 	}
 }

@@ -103,7 +103,7 @@ namespace JALLANOR.Win32
     public static void SetSelectionUnderlineStyle(HandleRef handle, JALLANOR.UserInterface.UnderlineStyle us)
     {
       // The colour is read first so that setting the style keeps the existing high nibble.
-      UnderlineColor color = GetSectionUnderlineColor(handle);
+      UnderlineColor color = GetSelectionUnderlineColor(handle);
 
       if (us == UnderlineStyle.None)
       {
@@ -126,7 +126,7 @@ namespace JALLANOR.Win32
     /// </summary>
     /// <param name="handle">Handle to the control</param>
     /// <returns>The underline color</returns>
-    public static JALLANOR.UserInterface.UnderlineColor GetSectionUnderlineColor(HandleRef handle)
+    public static JALLANOR.UserInterface.UnderlineColor GetSelectionUnderlineColor(HandleRef handle)
     {
       CHARFORMAT fmt = new CHARFORMAT();
       fmt.cbSize = Marshal.SizeOf(fmt);
@@ -147,7 +147,7 @@ namespace JALLANOR.Win32
     /// </summary>
     /// <param name="handle">The Handle to control</param>
     /// <param name="color">The color to set</param>
-    public static void SetSectionUnderlineColor(HandleRef handle, JALLANOR.UserInterface.UnderlineColor color)
+    public static void SetSelectionUnderlineColor(HandleRef handle, JALLANOR.UserInterface.UnderlineColor color)
     {
       // The current style is read first so that only the colour nibble changes when the byte is
       // rebuilt.
