@@ -44,9 +44,9 @@ namespace JALLANOR.Win32
 
       // GetHdc locks the Graphics object, so ReleaseHdc must follow the native call on every path.
       hdc = g.GetHdc();
-      // Flag 1 copies only the client area, so borders and scroll bars are left out of the image;
-      // the HDC must be released before the Graphics object is used again.
-      PrintWindow(new HandleRef(ctrl, ctrl.Handle), hdc, 1);
+      // PW_CLIENTONLY copies only the client area, so borders and scroll bars are left out of the
+      // image; the HDC must be released before the Graphics object is used again.
+      PrintWindow(new HandleRef(ctrl, ctrl.Handle), hdc, PW_CLIENTONLY);
       g.ReleaseHdc(hdc);
     }
 
@@ -64,7 +64,6 @@ namespace JALLANOR.Win32
       {
         HideCaret(new HandleRef(ctrl, ctrl.Handle));
       }
-      ;
     }
 
 
