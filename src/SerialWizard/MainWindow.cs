@@ -59,7 +59,7 @@ namespace SerialWizard
             menu.Items.AddRange(new ToolStripItem[] { file, view, port, plugins });
 
             inputWindow_ = new InputWindow("Commands", commandsItem);
-            inputWindow_.ItemActivated += new InputWindow.ItemActivetedEventHandler(InputWindow_ItemActivated);
+            inputWindow_.ItemActivated += new InputWindow.ItemActivatedEventHandler(InputWindow_ItemActivated);
             frameList_ = new FrameList("Frames", framesItem);
             // The Data window is given no menu item, so its item is cleared here.
             dumpWindow_.FormClosing += delegate { dataItem.Checked = false; };

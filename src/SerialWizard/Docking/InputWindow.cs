@@ -47,13 +47,13 @@ namespace SerialWizard.Docking
 
         private XPTable.Models.ImageColumn detailsColumn;
 
-        public delegate void ItemActivetedEventHandler(Object sender, ItemActivatedEventArgs arsgs);
-        public event ItemActivetedEventHandler ItemActivated;
+        public delegate void ItemActivatedEventHandler(Object sender, ItemActivatedEventArgs args);
+        public event ItemActivatedEventHandler ItemActivated;
 
         /// <summary>
         /// Indexed by the numeric value of HotSpotType, so that enum must stay within 0..3.
         /// </summary>
-        private readonly JALLANOR.UserInterface.UnderlineColor[] hotSpotCollorMapping =
+        private readonly JALLANOR.UserInterface.UnderlineColor[] hotSpotColorMapping =
             new UnderlineColor[] { 
                 UnderlineColor.Magenta, 
                 UnderlineColor.Green, 
@@ -355,7 +355,7 @@ namespace SerialWizard.Docking
         /// </summary>
         private UnderlineColor MapHotSpotTypeToColor(InputStreamParser.HotSpotType hotSpotType)
         {
-            return hotSpotCollorMapping[(int)hotSpotType];
+            return hotSpotColorMapping[(int)hotSpotType];
         }
 
         private void InputWindow_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
