@@ -35,7 +35,7 @@ namespace SerialWizard.Docking
 	public partial class InputWindow : Fireball.Docking.DockableWindow
     {
         /// <summary>
-        /// Set by row deletion, by editing the last row and by... cleared only on save and load.
+        /// Set by row deletion and by editing the last row; cleared only on save and load.
         /// </summary>
         private bool dirty_ = false;
 
