@@ -66,10 +66,10 @@ namespace SerialWizard.Docking
             if (null != node)
             {
                 // Only nodes whose Tag is an IRange can be coloured; other nodes ignore the drop.
-                var checkedNode = node.Tag as IRange;
-                if (null != checkedNode)
+                var range = node.Tag as IRange;
+                if (null != range)
                 {
-                    checkedNode.BackGround = new SolidBrush(color);
+                    range.BackGround = new SolidBrush(color);
                 }
             }
         }
