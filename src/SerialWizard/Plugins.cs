@@ -27,8 +27,7 @@ namespace SerialWizard
                         // The plugin type must have a public parameterless constructor.
                         var pluginConstructor = pluginType.GetConstructor(new Type[0]);
 
-                        var param = new object[0];
-                        var plugin = pluginConstructor.Invoke(param) as IFrameParser;
+                        var plugin = pluginConstructor.Invoke(new object[0]) as IFrameParser;
                         plugin.Initialize(view);
                         AddMenu(menu, plugin, evtHandler);
                     }
