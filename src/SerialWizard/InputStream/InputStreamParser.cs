@@ -291,7 +291,7 @@ namespace SerialWizard.InputStream
 				{
 					// offset is past the token here, so offset - length + i maps back to the pair
 					// in the input.
-					AddParseResult( string.Format( "Invalid hexadecimal value." ), new TokenHotSpot[] { new TokenHotSpot( offset - length + i, 2, HotSpotType.Error ) } );
+					AddParseResult( "Invalid hexadecimal value.", new TokenHotSpot[] { new TokenHotSpot( offset - length + i, 2, HotSpotType.Error ) } );
 				}
 				else
 				{
